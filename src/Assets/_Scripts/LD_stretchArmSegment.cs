@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class LD_stretchArmSegment : MonoBehaviour
+{
+	public Transform m_stretchTo;
+
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		float distToEnemy = Vector2.Distance (transform.position, m_stretchTo.position);
+		transform.localScale = new Vector2 (1.0f, distToEnemy / 2.0f);
+	}
+}
