@@ -88,7 +88,7 @@ public class EffectSpawner : MonoBehaviour
 		}
 	}
 
-	public void SpawnEffect(string effectName = null, string centerPoint = null, float positionOffsetX = 0, float positionOffsetY = 0, float rotationOffset = 0, float scaleX = 1, float scaleY = 1, float positionRandomX = 0, float positionRandomY = 0, float rotationRandom = 0, float scaleRandomX = 0, float scaleRandomY = 0 )
+	public void SpawnEffect(string effectName = null, string effectPosition = null, float positionOffsetX = 0, float effectOffsetY = 0, float rotationAngle = 0, float scaleX = 1, float scaleY = 1, float positionRandomX = 0, float positionRandomY = 0, float rotationRandom = 0, float scaleRandomX = 0, float scaleRandomY = 0 )
 	{
 		int i = 0;
 		// find the effect number by name
@@ -106,7 +106,7 @@ public class EffectSpawner : MonoBehaviour
 		// spawn the amount it's supposed to
 		for(int count = 0;  count < effectQuantity; count++)
 		{
-			ActuallySpawnTheEffect(effectName, centerPoint, positionOffsetX, positionOffsetY, rotationOffset, scaleX, scaleY, positionRandomX, positionRandomY, rotationRandom, scaleRandomX, scaleRandomY);
+			ActuallySpawnTheEffect(effectName, effectPosition, positionOffsetX, effectOffsetY, rotationAngle, scaleX, scaleY, positionRandomX, positionRandomY, rotationRandom, scaleRandomX, scaleRandomY);
 		}
 	}
 
