@@ -198,7 +198,7 @@ namespace Example
             spawner.m_flippingSprite = sprite.transform;
             GameObject smoke = Obj("SmokeDropper");
             ParticleDropper dropper = smoke.AddComponent<ParticleDropper>();
-            GameObject puff = Effect("SmokePuff", 0.5f);
+            GameObject puff = Effect("SmokePuff", 1f);
             puff.GetComponent<Effect>().m_sprite.AddComponent<ParticleAnimationSync>();
             dropper.m_particleObejct = puff;
             dropper.m_dropTime = 0.1f;

@@ -57,6 +57,18 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, position, rotation);
         }
 
+        // the loaded components of that type on active game objects
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            List<T> found = new List<T>();
+            foreach (GameObject go in PlayerLoop.SceneObjects)
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.m_components)
+                        if (c is T t && !c.m_destroyed)
+                            found.Add(t);
+            return found.ToArray();
+        }
+
         internal virtual Object CloneObject()
         {
             Object copy = (Object)MemberwiseClone();
