@@ -194,7 +194,7 @@ namespace UnityEngine
         public static Vector2 gravity = new Vector2(0f, -9.81f);
         public static bool queriesStartInColliders = true;
 
-        static HashSet<(Collider2D, Collider2D)> s_touching = new HashSet<(Collider2D, Collider2D)>();
+        static List<(Collider2D, Collider2D)> s_touching = new List<(Collider2D, Collider2D)>();
 
         internal static void Reset()
         {
@@ -290,8 +290,8 @@ namespace UnityEngine
                 body.velocity = v;
             }
 
-            // trigger messages to both objects, for pairs that don't share a body
-            HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+            // trigger messages to both objects, for pairs that don't share a body, in the scene's order
+            List<(Collider2D, Collider2D)> touching = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -302,10 +302,12 @@ namespace UnityEngine
                     if ((a.isTrigger || b.isTrigger) && (bodyA != null || bodyB != null) && bodyA != bodyB && Overlap(a, b))
                         touching.Add((a, b));
                 }
+            HashSet<(Collider2D, Collider2D)> before = new HashSet<(Collider2D, Collider2D)>(s_touching);
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>(touching);
             foreach ((Collider2D a, Collider2D b) in touching)
-                Send(a, b, s_touching.Contains((a, b)) || s_touching.Contains((b, a)) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+                Send(a, b, before.Contains((a, b)) || before.Contains((b, a)) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             foreach ((Collider2D a, Collider2D b) in s_touching)
-                if (!touching.Contains((a, b)) && !touching.Contains((b, a)))
+                if (!now.Contains((a, b)) && !now.Contains((b, a)))
                     Send(a, b, "OnTriggerExit2D");
             s_touching = touching;
         }
