@@ -314,7 +314,6 @@ namespace UnityEngine
         }
 
         public static float GetAxisRaw(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
         public static bool GetButton(string buttonName) { return s_held.Contains(buttonName); }
         public static bool GetButtonDown(string buttonName) { return s_held.Contains(buttonName) && !s_heldLastFrame.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return !s_held.Contains(buttonName) && s_heldLastFrame.Contains(buttonName); }
@@ -332,7 +331,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
