@@ -85,7 +85,6 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal bool m_dontDestroyOnLoad;
         internal bool m_isPrefab;
-        internal int m_createdFrame;
 
         public string tag = "Untagged";
         public int layer;
@@ -282,17 +281,6 @@ namespace UnityEngine
                 if (child.name == name)
                     return child;
             return null;
-        }
-
-        internal Vector3 lossyScale
-        {
-            get
-            {
-                Vector3 s = m_localScale;
-                for (Transform p = m_parent; p != null; p = p.m_parent)
-                    s = new Vector3(s.x * p.m_localScale.x, s.y * p.m_localScale.y, s.z * p.m_localScale.z);
-                return s;
-            }
         }
 
         public Vector3 TransformPoint(Vector3 point)
