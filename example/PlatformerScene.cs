@@ -42,7 +42,7 @@ namespace Example
             scene.camera.AddComponent<ScreenSettings>();
             scene.camera.AddComponent<RenderTextureLowFrameRate>();
             GameObject torch = Obj("TorchLight", null, -60f, 40f);
-            torch.AddComponent<LighFlicker>().m_flickerTime = 0.1f;
+            torch.AddComponent<LightFlicker>().m_flickerTime = 0.1f;
 
             // the floor's top is at y 0, the wall's left face at x 140
             scene.floor = Obj("Floor", null, 0f, -10f);

@@ -98,6 +98,19 @@ public class AnimTagTests : SceneTest
             m_sprite.SendMessage("AnimLoopEnd");
             Assert.Equal(0.2f, m_anim.Time);
         }
+
+        // another clip ends the endless loop, and the next loop keeps its own count
+        m_anim.Play(m_scene.playerAnim.m_run);
+        Frames(0.1f);
+        m_anim.Play(Build.Clip("combo", 1f));
+        m_anim.Time = 0.2f;
+        m_sprite.SendMessage("AnimLoopStart");
+        m_anim.Time = 0.6f;
+        m_sprite.SendMessage("AnimLoopEnd", 1);
+        Assert.Equal(0.2f, m_anim.Time);
+        m_anim.Time = 0.6f;
+        m_sprite.SendMessage("AnimLoopEnd", 1);
+        Assert.Equal(0.6f, m_anim.Time);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LighFlicker : MonoBehaviour {
+public class LightFlicker : MonoBehaviour {
 
 	float m_timerStart;
 	public float m_scaleFlickerSize= 0.1f;

@@ -26,6 +26,12 @@ public class AnimTagReceiver : MonoBehaviour
     // Update is called once per frame
     void Update ()
     {
+        //A loop that another clip interrupted doesn't carry over to the next one
+        if (m_animCurrent != m_spriteAnim.Clip)
+        {
+            m_looping = false;
+            m_infiniteLoop = false;
+        }
         m_animCurrent = m_spriteAnim.Clip;
         m_animIsStillPlaying = m_spriteAnim.Playing;
 
