@@ -184,7 +184,7 @@ public class ScaleBounceSprite : MonoBehaviour
         }
     }
 
-    private void VeovityBasedScale()
+    private void VelocityBasedScale()
     {
         float maxDeviation = 0.2f;
 

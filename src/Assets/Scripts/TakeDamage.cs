@@ -20,7 +20,7 @@ public class TakeDamage : MonoBehaviour
     private     float                   m_debugSlowMoTimer                                  ;
     private     bool                    m_debugInSlowmo                                     ;
     private     bool                    m_debugSlowmoOn                                     ;
-    private     bool                    m_debugJusShowLines                                 ;
+    private     bool                    m_debugJustShowLines                                ;
     private     DealDamage              m_dealDamageFromAttacker                            ;
 
     // Colliders
@@ -63,7 +63,7 @@ public class TakeDamage : MonoBehaviour
 
         // Debug
         if  (   m_debugSlowmoOn     ||
-                m_debugJusShowLines)
+                m_debugJustShowLines)
         {
             if  (   m_debugInSlowmo         &&
                     Time.time               >       m_debugSlowMoTimer + 0.04f      )
@@ -179,7 +179,7 @@ public class TakeDamage : MonoBehaviour
         }
 
         if  (   m_debugSlowmoOn         ||
-                m_debugJusShowLines     )
+                m_debugJustShowLines    )
         {
             if (hit.collider != null)
             {
@@ -301,7 +301,7 @@ public class TakeDamage : MonoBehaviour
         }
 
         if  (   m_debugSlowmoOn     ||
-                m_debugJusShowLines )
+                m_debugJustShowLines)
         {
             if (parryHit.collider != null)
             {

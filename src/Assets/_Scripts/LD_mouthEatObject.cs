@@ -19,8 +19,8 @@ public class LD_mouthEatObject : MonoBehaviour
 	{
 		if (triggerCollider.tag == "Pickupable")
 		{
-			LD_getEaten temp = triggerCollider.gameObject.GetComponent <LD_getEaten> ();
-			temp.BiteTaken ();
+			LD_getEaten getEatenScript = triggerCollider.gameObject.GetComponent <LD_getEaten> ();
+			getEatenScript.BiteTaken ();
 
 			Instantiate (m_biteSuccessSound);
 		}

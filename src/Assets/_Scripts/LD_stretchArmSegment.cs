@@ -13,7 +13,7 @@ public class LD_stretchArmSegment : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		float distToEnemy = Vector2.Distance (transform.position, m_stretchTo.position);
-		transform.localScale = new Vector2 (1.0f, distToEnemy / 2.0f);
+		float distToStretchTo = Vector2.Distance (transform.position, m_stretchTo.position);
+		transform.localScale = new Vector2 (1.0f, distToStretchTo / 2.0f);
 	}
 }

@@ -11,8 +11,8 @@ public class ParticleAnimationSync : MonoBehaviour {
 		m_spriteAnim = GetComponent<SpriteAnim>();
 		float timeAsFloat = Time.time/ m_syncInterval;
 		int timeAsInt = (int)timeAsFloat;	
-		float timeStempedFrame = timeAsInt * m_syncInterval;
-		float currentPretendTime = (Time.time - timeStempedFrame);
+		float timeStampedFrame = timeAsInt * m_syncInterval;
+		float currentPretendTime = (Time.time - timeStampedFrame);
 		m_spriteAnim.Time = currentPretendTime;
 	}
 	

@@ -27,8 +27,8 @@ public class ParticleMotion : MonoBehaviour
 		// grab frame fraction for timing fix
 		float timeAsFloat = Time.time/ m_moveInterval;
 		int timeAsInt = (int)timeAsFloat;	
-		float timeStempedFrame = timeAsInt * m_moveInterval;
-		float currentPretendTime = (Time.time - timeStempedFrame);
+		float timeStampedFrame = timeAsInt * m_moveInterval;
+		float currentPretendTime = (Time.time - timeStampedFrame);
 		m_moveTimer = currentPretendTime;
 
 

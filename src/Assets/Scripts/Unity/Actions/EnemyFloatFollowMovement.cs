@@ -162,7 +162,7 @@ public class EnemyFloatFollowMovement : MonoBehaviour
         SpeedVariation();
         ControlSubTarget();
         DebugShowSubTarget();
-        BurnOffExtarnalForce();
+        BurnOffExternalForce();
         CantFlipAfterHit();        
 
         if (m_countEnemiesTouching == 0)
@@ -552,7 +552,7 @@ public class EnemyFloatFollowMovement : MonoBehaviour
         }
     }
 
-    void BurnOffExtarnalForce()
+    void BurnOffExternalForce()
     {
         if (m_externalForceX < 0)
         {
