@@ -78,7 +78,6 @@ public class TakeDamage : MonoBehaviour
     {
         m_dealDamageFromAttacker = m_listOfAttackingColliders[0].GetComponent<DealDamage>();
         bool parryNotDamage = m_listOfParryBools[0];
-        string damageSourceName = m_listOfAttackingGameObjects[0].name;
         bool damageFromRight = true;
         if  (m_listOfAttackingGameObjects[0].transform.position.x < transform.position.x)
         {
@@ -171,10 +170,8 @@ public class TakeDamage : MonoBehaviour
         }
 
         m_contactEffectPosition = hit.point;
-        float hitDistance = hit.distance;
         if  (hit.collider == null) 
         {
-            hitDistance = 0f;
             m_contactEffectPosition = closestCollider.transform.position;
         }
 

@@ -33,7 +33,6 @@ public class LD_handGrabObject : MonoBehaviour
 			rigidBodyTemp.mass = 0.4f;
 			rigidBodyTemp.gravityScale = 0.0f;
 
-			BoxCollider2D boxColliderTemp = triggerCollider.gameObject.GetComponent<BoxCollider2D> ();
 			triggerCollider.gameObject.layer = 25;
 
 			LD_getThrown getThrownTemp = triggerCollider.gameObject.GetComponent <LD_getThrown> ();

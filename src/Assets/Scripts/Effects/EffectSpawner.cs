@@ -63,7 +63,6 @@ public class EffectSpawner : MonoBehaviour
 
 	void Update ()
 	{
-		int i = 0;
 		foreach( EffectSpawnerData effect in m_effects)
 		{
 			if ( effect.m_spawnAutomatically )
@@ -84,7 +83,6 @@ public class EffectSpawner : MonoBehaviour
 					effect.m_spawnAutomatically = false;
 				}
 			}
-			i ++;
 		}
 	}
 
@@ -206,7 +204,7 @@ public class EffectSpawner : MonoBehaviour
 
 
 		// spawn the thing
-		GameObject newObject = Instantiate(m_effects[m_effectNumber].m_prefab, spawnPosition + new Vector3(finalPositionOffset.x * flipDirection, finalPositionOffset.y, 0), Quaternion.Euler(0, 0, finalRotationOffset * flipDirection)) as GameObject;
+		GameObject newObject = Instantiate(m_effects[m_effectNumber].m_prefab, spawnPosition + new Vector3(finalPositionOffset.x * flipDirection, finalPositionOffset.y, 0), Quaternion.Euler(0, 0, finalRotationOffset * flipDirection));
 
 		// apply new scale
 		Vector2 inheritedScale = new Vector2(newObject.transform.localScale.x, newObject.transform.localScale.y);

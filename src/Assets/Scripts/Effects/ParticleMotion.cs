@@ -89,8 +89,7 @@ public class ParticleMotion : MonoBehaviour
 
 	void MoveThisFar(float distance)
 	{
-		float distanceToMove = distance;
-		transform.position = new Vector2(transform.position.x + m_movementDirection.x * distanceToMove, transform.position.y  + m_movementDirection.y * distanceToMove);
+		transform.position = new Vector2(transform.position.x + m_movementDirection.x * distance, transform.position.y  + m_movementDirection.y * distance);
 	}
 
 	static Vector2 DegreeToVector2(float degree)   

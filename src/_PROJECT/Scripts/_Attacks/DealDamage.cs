@@ -92,10 +92,7 @@ public class DealDamage : MonoBehaviour
     {
         //Check to see if victim is to the left (passes a bool to take damage)
         bool victimIsOnLeft = true;
-        Vector3 attackerPosition;
-        attackerPosition = gameObject.transform.position;
-
-        if (attackerPosition.x <= triggerGameObject.transform.position.x)
+        if (gameObject.transform.position.x <= triggerGameObject.transform.position.x)
         {
             victimIsOnLeft = false;
         }

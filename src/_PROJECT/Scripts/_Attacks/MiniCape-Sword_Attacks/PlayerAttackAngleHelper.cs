@@ -61,10 +61,7 @@ public class PlayerAttackAngleHelper : MonoBehaviour
 
         if (m_stickAngle == 0f || m_stickAngle == 180f || m_stickAngle == -180f)
         {
-            Vector3 spriteScale;
-            spriteScale = m_sprite.localScale;
-
-            if (spriteScale.x > 0f)
+            if (m_sprite.localScale.x > 0f)
             {
                 m_stickAngle = 0f;
             }
