@@ -30,6 +30,7 @@ public class SpritePixelSnap : MonoBehaviour
         m_parentPos = this.transform.parent.root;
 
         m_timerStart = Time.time;
+        m_myPos = this.transform.position;
     }
 
 	void Update ()	

@@ -294,7 +294,7 @@ public class TakeDamage : MonoBehaviour
 
         if (enmyClsn.collider == null || (enmyHitDistance > actualDistance))
         {
-            enmyHitDistance = 0f;
+            enmyHitDistance = 1000000f;
         }
 
         if  (   m_debugSlowmoOn     ||
@@ -344,7 +344,7 @@ public class TakeDamage : MonoBehaviour
                 }
             }
             m_contactEffectPosition = enmyClsn.point;
-            if (enmyHitDistance == 0) { m_contactEffectPosition = closestBodyCollider.transform.position; }
+            if (enmyHitDistance == 0 || enmyHitDistance == 1000000f) { m_contactEffectPosition = closestBodyCollider.transform.position; }
         }
     }
     private void ChooseOneCollision()

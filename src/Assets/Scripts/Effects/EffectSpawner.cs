@@ -89,15 +89,19 @@ public class EffectSpawner : MonoBehaviour
 	public void SpawnEffect(string effectName = null, string effectPosition = null, float positionOffsetX = 0, float effectOffsetY = 0, float rotationAngle = 0, float scaleX = 1, float scaleY = 1, float positionRandomX = 0, float positionRandomY = 0, float rotationRandom = 0, float scaleRandomX = 0, float scaleRandomY = 0 )
 	{
 		int i = 0;
+		bool effectFound = false;
 		// find the effect number by name
 		foreach( EffectSpawnerData effect in m_effects)
 		{
 			if ( effect.m_name == effectName )
 			{
 				m_effectNumber = i;
+				effectFound = true;
 			}
 			i++;
 		}
+		if ( !effectFound )
+			return;
 
 		int effectQuantity = Mathf.Clamp (m_effects[m_effectNumber].m_quantity, 1, 100);
 
@@ -172,11 +176,11 @@ public class EffectSpawner : MonoBehaviour
 			spawnPosition = m_centerPosition.position;		
 		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Left && m_leftPosition != null && flipDirection == 1)
 			spawnPosition = m_leftPosition.position;
-		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Left && m_leftPosition != null && flipDirection == -1)
+		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Left && m_rightPosition != null && flipDirection == -1)
 			spawnPosition = m_rightPosition.position;
 		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Right && m_rightPosition != null && flipDirection == 1)
 			spawnPosition = m_rightPosition.position;	
-		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Right && m_rightPosition != null && flipDirection == -1)
+		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Right && m_leftPosition != null && flipDirection == -1)
 			spawnPosition = m_leftPosition.position;
 		if ( m_effects[m_effectNumber].m_position == EffectSpawnerData.ePosition.Floor && m_floorPosition != null)
 			spawnPosition = m_floorPosition.position;
@@ -188,18 +192,18 @@ public class EffectSpawner : MonoBehaviour
 		
 		if ( centerPoint == "Left" && m_leftPosition != null && flipDirection == 1)
 			spawnPosition = m_leftPosition.position;
-		if ( centerPoint == "Left" && m_leftPosition != null && flipDirection == -1)
+		if ( centerPoint == "Left" && m_rightPosition != null && flipDirection == -1)
 			spawnPosition = m_rightPosition.position;
 
 		if ( centerPoint == "Right" && m_rightPosition != null && flipDirection == 1)
 			spawnPosition = m_rightPosition.position;	
-		if ( centerPoint == "Right" && m_rightPosition != null && flipDirection == -1)
+		if ( centerPoint == "Right" && m_leftPosition != null && flipDirection == -1)
 			spawnPosition = m_leftPosition.position;
 
 		if ( centerPoint == "Floor" && m_floorPosition != null)
 			spawnPosition = m_floorPosition.position;
 
-		if ( centerPoint == "World" && m_floorPosition != null)
+		if ( centerPoint == "World")
 			spawnPosition = new Vector3(0,0,0);
 
 

@@ -54,7 +54,7 @@ public class ParticleDropper : MonoBehaviour
 				Vector2 movementDirection = (currentPosition - m_positionLastFrame).normalized;
 				float distance = Vector2.Distance(transform.position, m_positionLastFrame);
 				// Spawn the drop
-				Instantiate (m_particleObejct, new Vector3(m_positionLastFrame.x + movementDirection.x * (distance * i), m_positionLastFrame.y + movementDirection.y * (distance * i), 0),new Quaternion(0,0,0,0));
+				Instantiate (m_particleObejct, new Vector3(m_positionLastFrame.x + movementDirection.x * (distance * i / count), m_positionLastFrame.y + movementDirection.y * (distance * i / count), 0),new Quaternion(0,0,0,0));
 				m_timeTally -= m_dropTimeRandomized;
 			}
 			m_distanceTally = 0;

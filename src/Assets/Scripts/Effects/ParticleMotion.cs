@@ -74,7 +74,7 @@ public class ParticleMotion : MonoBehaviour
 			{
 				float moveIntervalsCount = m_moveTimer / m_moveInterval;
 				int moveIntervalsCountInt = (int)moveIntervalsCount;
-				float distanceToRemove = m_moveTimer / moveIntervalsCountInt;
+				float distanceToRemove = m_moveTimer / moveIntervalsCount;
 				float distanceToMove = m_currentSpeed * distanceToRemove;
 				MoveThisFar(distanceToMove);
 				m_moveTimer -= m_moveInterval;

@@ -28,4 +28,10 @@ public class RenderTextureLowFrameRate : MonoBehaviour
 
 		Graphics.Blit(m_savedTexture, destination);
 	}
+
+	void OnDestroy ()
+	{
+		if ( m_savedTexture != null )
+			Destroy(m_savedTexture);
+	}
 }

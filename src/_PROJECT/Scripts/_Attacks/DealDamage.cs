@@ -51,7 +51,10 @@ public class DealDamage : MonoBehaviour
 
         m_turnOnOffTimer = Time.time;
 
-        m_centerPointOverride = transform.Find("CenterPoint");
+        if (m_centerPointOverride == null)
+        {
+            m_centerPointOverride = transform.Find("CenterPoint");
+        }
 
         if (m_effectsDataFrom != null)
         {

@@ -248,7 +248,7 @@ public class EnemyFloatFollowMovement : MonoBehaviour
             }
             else    // facing left
             {
-                m_subTargetPosition = new Vector2(m_subTargetPosition.x + 30.0f, transform.position.y - 20.0f);
+                m_subTargetPosition = new Vector2(transform.position.x + 30.0f, transform.position.y - 20.0f);
             }
         }
 

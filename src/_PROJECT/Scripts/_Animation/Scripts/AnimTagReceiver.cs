@@ -140,5 +140,6 @@ public class AnimTagReceiver : MonoBehaviour
         {
             AnimLoopEnd(randomLoopChoice);
         }
+        else { m_looping = false; }
     }
 }
