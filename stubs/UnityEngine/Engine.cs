@@ -46,6 +46,11 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
 
+            // one physics step a frame, after FixedUpdate
+            foreach (MonoBehaviour b in Behaviours())
+                if (Runs(b, true))
+                    Call(b, "FixedUpdate");
+
             Physics2D.Simulate(Time.deltaTime);
 
             foreach (MonoBehaviour b in Behaviours())

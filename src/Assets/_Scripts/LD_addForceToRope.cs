@@ -10,8 +10,8 @@ public class LD_addForceToRope : MonoBehaviour
 		m_rigidBody = GetComponent<Rigidbody2D> ();
 	}
 	
-	// Update is called once per frame
-	void Update ()
+	// FixedUpdate is called once per physics step
+	void FixedUpdate ()
 	{
 		m_rigidBody.AddForce (new Vector2 (1000.0f, 0.0f));
 	}
